@@ -14,7 +14,7 @@ namespace rxdevexpdf
         {
             if (args.Count() < 2)
             {
-                Console.WriteLine("Usage:\rxdevexpdf.exe inputfile outputfile");
+                Console.WriteLine("Usage: rxdevexpdf.exe inputfile outputfile");
                 return;
             }
             string infilename = args[0];
