@@ -45,12 +45,10 @@ namespace rxdevexpdf
             {
                 using (Workbook server = new Workbook())
                 {
-                    // The loop below indexes Worksheets[2], so an .xlsx input needs at least three
-                    // sheets.
                     server.LoadDocument(infilename, DocumentFormat.Xlsx);
 
                     //removing textbox shapes
-                    for (int i = server.Worksheets[2].Shapes.Count - 1; i >= 0; i--) {
+                    for (int i = server.Worksheets.Count > 2 ? server.Worksheets[2].Shapes.Count - 1 : -1; i >= 0; i--) {
                         var shape = server.Worksheets[2].Shapes[i];
                         // On the third sheet only the text box with exactly this name is removed;
                         // other shapes stay.

@@ -52,6 +52,7 @@ namespace rxdevexpdf.Tests
         public void XlsxLosesTheNamedTextBoxesOnly()
         {
             Assert.Equal("KEPT-A KEPT-B KEPT-C KEPT-D KEPT-E", Convert("xlsx"));
+            Assert.Equal("KEPT-A KEPT-B", Convert("onesheet.xlsx"));
         }
 
         [Fact]
